@@ -24,7 +24,7 @@ namespace BusinessRepository.IServices.ITruck_Details
         /// The tuple returns a success flag with the created truck; read the truck only when the
         /// flag is true.
         /// </summary>
-        Task<(bool Success, Truck_Details createdTruck)> CreateFleetManagerTruckDetail(CreateTruck_Details_Request request);
+        Task<(bool Success, Truck_Details? TruckDetail)> CreateFleetManagerTruckDetail(CreateTruck_Details_Request request);
         Task<bool> CheckFleetManager(int userId);
     }
 }

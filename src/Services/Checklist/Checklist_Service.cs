@@ -1,8 +1,6 @@
 using BusinessRepository.IServices.IChecklist;
-using BusinessRepository.IServices.IRole;
 using DataLayer;
 using DataLayer.Models.CheckList;
-using DataLayer.Models.Request.ApplicationUser;
 using DataLayer.Models.Request.Checklist;
 using Microsoft.EntityFrameworkCore;
 using System;

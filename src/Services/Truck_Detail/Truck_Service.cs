@@ -1,8 +1,6 @@
 using BusinessRepository.IServices.ITruck_Details;
 using DataLayer;
-using DataLayer.Models.Authentication.Login;
 using DataLayer.Models.Authentication.User;
-using DataLayer.Models.Request.Login;
 using DataLayer.Models.Request.Truck;
 using DataLayer.Models.Response;
 using DataLayer.Models.Truck;

@@ -1,6 +1,5 @@
 using BusinessRepository.IServices.IUserManagement;
 using DataLayer;
-using DataLayer.Models.Authentication.Login;
 using DataLayer.Models.Authentication.SignUp;
 using DataLayer.Models.Authentication.User;
 using DataLayer.Models.Request.Truck;

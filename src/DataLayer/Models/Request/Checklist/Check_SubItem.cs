@@ -1,0 +1,7 @@
+namespace DataLayer.Models.Request.Checklist
+{
+    public class Check_SubItem
+    {
+        public int ItemId { get; set; }
+    }
+}
