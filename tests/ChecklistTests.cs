@@ -82,5 +82,18 @@ namespace TruckInspection.Tests
             Assert.Equal(new[] { "Lights", "Mirrors" }, detail.EnumerateArray().Select(g => g.GetProperty("Head").GetString()));
             Assert.Equal(new[] { true, false }, detail[0].GetProperty("items").EnumerateArray().Select(i => i.GetProperty("isChecked").GetBoolean()));
         }
+
+        [Fact]
+        public async Task The_reply_to_an_inspection_holds_only_the_entries_of_that_call()
+        {
+            var first = await TestApp.CreateUser(_client, "inspector1", "FleetManager");
+            var second = await TestApp.CreateUser(_client, "inspector2", "FleetManager");
+            await _client.PostAsJsonAsync("/api/checklist/transactions", new[] { Entry(first, await TestApp.CreateTruckId(_client, first, "INS-1"), 60, 2, 3, 4, true) });
+
+            var secondTruck = await TestApp.CreateTruckId(_client, second, "INS-2");
+            var reply = await TestApp.Json(await _client.PostAsJsonAsync("/api/checklist/transactions", new[] { Entry(second, secondTruck, 61, 3, 5, 8, false) }));
+            var entry = reply.EnumerateArray().SelectMany(g => g.GetProperty("items").EnumerateArray()).Single();
+            Assert.Equal($"user {second}", entry.GetProperty("check_comments").GetString());
+        }
     }
 }

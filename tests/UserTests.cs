@@ -54,5 +54,17 @@ namespace TruckInspection.Tests
             Assert.Equal("driver3x", user.GetProperty("user_Name").GetString());
             Assert.Equal("555-0100", user.GetProperty("phone_Number").GetString());
         }
+
+        [Fact]
+        public async Task Sets_a_users_status_and_leaves_every_trucks_status_as_it_was()
+        {
+            var userId = await TestApp.CreateUser(_client, "manager4", "FleetManager");
+            await TestApp.CreateTruckId(_client, userId, "ST-4");
+
+            Assert.True(await (await _client.PutAsync($"/api/users/{userId}/status?isActive=false", null)).Content.ReadFromJsonAsync<bool>());
+            Assert.False((await _client.GetFromJsonAsync<JsonElement>($"/api/users/{userId}")).GetProperty("user_Status").GetBoolean());
+            var trucks = await _client.GetFromJsonAsync<JsonElement>("/api/trucks");
+            Assert.All(trucks.EnumerateArray(), t => Assert.True(t.GetProperty("truck_Status").GetBoolean()));
+        }
     }
 }

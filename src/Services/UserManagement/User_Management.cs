@@ -194,13 +194,13 @@ namespace BusinessRepository.Services.UserManagement
 
         public async Task<bool> UpdateUserStatus(int UserId, bool isActive)
         {
-            var user = await _truckContext.Truck_Details.FindAsync(UserId);
+            var user = await _truckContext.Users.FindAsync(UserId);
             if (user == null)
             {
                 return false;
             }
 
-            user.Truck_Status = isActive;
+            user.User_Status = isActive;
             await _truckContext.SaveChangesAsync();
             return true;
         }
