@@ -1,12 +1,17 @@
 using BusinessRepository.IServices.IChecklist;
+using BusinessRepository.IServices.IEmailNotification;
 using BusinessRepository.IServices.ITruck_Details;
 using BusinessRepository.IServices.IUserManagement;
+using BusinessRepository.IServices.Otp;
 using BusinessRepository.Services.Checklist;
+using BusinessRepository.Services.EmailNotification;
+using BusinessRepository.Services.Otp;
 using BusinessRepository.Services.Truck_Detail;
 using BusinessRepository.Services.UserManagement;
 using DataLayer;
 using DataLayer.Models.Authentication.SignUp;
 using DataLayer.Models.Authentication.User;
+using DataLayer.Models.Email;
 using DataLayer.Models.Request.Checklist;
 using DataLayer.Models.Request.Truck;
 using DataLayer.Models.Request_Class;
@@ -24,6 +29,8 @@ builder.Services.AddIdentity<ApplicationUser, IdentityRole<int>>()
 builder.Services.AddScoped<IChecklist_Service, Checklist_Service>();
 builder.Services.AddScoped<ITruck_Service, Truck_Service>();
 builder.Services.AddScoped<IUser_Management, User_Management>();
+builder.Services.AddSingleton<IOTPService, OTPService>();
+builder.Services.AddScoped<IEmail_Notification, Email_Notification>();
 
 var app = builder.Build();
 
@@ -69,5 +76,17 @@ app.MapGet("/api/users", (IUser_Management service) => service.Getusermgnt());
 app.MapGet("/api/users/{userId}", (int userId, IUser_Management service) => service.GetusermgntId(userId));
 app.MapPut("/api/users/{userId}", (int userId, User_Detail_Model detail, IUser_Management service) => service.Updateusermgnt(userId, detail));
 app.MapPut("/api/users/{userId}/status", (int userId, bool isActive, IUser_Management service) => service.UpdateUserStatus(userId, isActive));
+app.MapPost("/api/users/{userId}/otp", async (int userId, UserManager<ApplicationUser> userManager, IOTPService otpService, IEmail_Notification email) =>
+{
+    var user = await userManager.FindByIdAsync(userId.ToString());
+    if (user == null)
+    {
+        return Results.NotFound();
+    }
+    var otp = await otpService.GenerateOTPAsync(userId);
+    email.SendEmail(new Message { To = { user.Email! }, Subject = "Your one-time passcode", Content = $"Your one-time passcode is {otp}." });
+    return Results.Ok();
+});
+app.MapPost("/api/users/{userId}/otp/validate", (int userId, string otp, IOTPService otpService) => otpService.ValidateOTPAsync(userId, otp));
 
 app.Run();
