@@ -53,6 +53,8 @@ namespace TruckInspection.Tests
             user = await _client.GetFromJsonAsync<JsonElement>($"/api/users/{userId}");
             Assert.Equal("driver3x", user.GetProperty("user_Name").GetString());
             Assert.Equal("555-0100", user.GetProperty("phone_Number").GetString());
+            var sameName = await _client.PostAsJsonAsync("/api/users", new { User_Name = "driver3x", Email = "driver3x@example.com", Password = "Passw0rd!", Roles = "User" });
+            Assert.Equal(HttpStatusCode.InternalServerError, sameName.StatusCode);
         }
 
         [Fact]

@@ -45,10 +45,13 @@ namespace BusinessRepository.Services.UserManagement
             {
                 if (!await _userManager.IsInRoleAsync(user, roles))
                 {
-                    await _userManager.AddToRoleAsync(user, roles);
-                    AssignedRole = roles;
+                    if ((await _userManager.AddToRoleAsync(user, roles)).Succeeded)
+                        AssignedRole = roles;
                 }
             }
+
+            if (AssignedRole == "")
+                return new API_Response_Data { IsSuccess = false, StatusCode = 400, Message = "Roles has not been assigned", Response = AssignedRole };
 
             return new API_Response_Data { IsSuccess = true, StatusCode = 200, Message = "Roles has been assigned", Response = AssignedRole };
         }
@@ -176,7 +179,7 @@ namespace BusinessRepository.Services.UserManagement
             {
                 update.UserName = detail.User_Name;
                 update.PhoneNumber = detail.Phone_Number;
-                update.NormalizedUserName = detail.User_Name;
+                update.NormalizedUserName = _userManager.NormalizeName(detail.User_Name);
                 await _truckContext.SaveChangesAsync();
 
                 return new User_Detail_Model
