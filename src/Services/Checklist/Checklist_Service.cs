@@ -46,7 +46,7 @@ namespace BusinessRepository.Services.Checklist
         public async Task<List<TransactionSummary>> GetTransactionSummaryAsync(int UserId,int TruckID)
         {
             // Fetch transactions and group them by transaction_id + createdAt
-            var result = await _truckDbContext.checklist_mas_transaction
+            return await _truckDbContext.checklist_mas_transaction
                 .Where(t => t.UserId== UserId  && t.TruckId == TruckID)
                 .GroupBy(t => new { t.Transaction_Id, t.Trans_CreatedOn }) // Dynamically group by transaction_id and createdAt
                 .Select(g => new TransactionSummary
@@ -59,8 +59,6 @@ namespace BusinessRepository.Services.Checklist
 
                 })
                 .ToListAsync();
-
-            return result;
         }
 
         /// <summary>
@@ -89,39 +87,39 @@ namespace BusinessRepository.Services.Checklist
             // is missing are silently dropped.
             var result = await _truckDbContext.checklist_mas_transaction
       .Join(_truckDbContext.Checklist_Master, // Join CheckList_Transaction with CheckList_master
-          LT => LT.Chk_Master_Id, // Key from CheckList_Transaction
-          US => US.Chk_Master_Id, // Key from CheckList_master
-          (LT, US) => new { LT, US }) // Tuple of joined entities
+          transaction => transaction.Chk_Master_Id, // Key from CheckList_Transaction
+          master => master.Chk_Master_Id, // Key from CheckList_master
+          (transaction, master) => new { transaction, master }) // Tuple of joined entities
       .Join(_truckDbContext.Checklist_Items, // Join with the third table
-          join1 => join1.LT.Chk_Items_Id, // Key from CheckList_Transaction
-          MT => MT.Chk_Items_Id, // Key from CheckList_Items
-          (join1, MT) => new { join1.LT, join1.US, MT }) // Add the third table to the result
+          join1 => join1.transaction.Chk_Items_Id, // Key from CheckList_Transaction
+          item => item.Chk_Items_Id, // Key from CheckList_Items
+          (join1, item) => new { join1.transaction, join1.master, item }) // Add the third table to the result
        .Join(_truckDbContext.Checklist_Subitems, // Join with the fourth table
-          join2 => join2.LT.Chk_Subitems_Id, // Key from CheckList_Transaction
-          TK => TK.Chk_Subitems_Id, // Key from CheckList_Subitems
-          (join2, TK) => new { join2.LT, join2.US, join2.MT, TK }) // Add the fourth table to the result
+          join2 => join2.transaction.Chk_Subitems_Id, // Key from CheckList_Transaction
+          subItem => subItem.Chk_Subitems_Id, // Key from CheckList_Subitems
+          (join2, subItem) => new { join2.transaction, join2.master, join2.item, subItem }) // Add the fourth table to the result
 
       .Select(x => new // Project the result into a custom shape
       {
-          MasterId = x.US.Chk_Master_Id,
-          MasterItem = x.US.Checklist_Master_Value,
-          CheckItem = x.MT.Checklist_Item,
-          SubHeadItem = x.TK.Sub_HeadItem,
-          SubItem = x.TK.Sub_Item,
-          TransactionsId = x.LT.Transaction_Id,
-          IsChecked = x.LT.Chk_Status,
-          Title = x.LT.TruckId,
-          CheckItemID = x.LT.Chk_Items_Id
+          MasterId = x.master.Chk_Master_Id,
+          MasterItem = x.master.Checklist_Master_Value,
+          CheckItem = x.item.Checklist_Item,
+          SubHeadItem = x.subItem.Sub_HeadItem,
+          SubItem = x.subItem.Sub_Item,
+          TransactionsId = x.transaction.Transaction_Id,
+          IsChecked = x.transaction.Chk_Status,
+          TruckId = x.transaction.TruckId,
+          CheckItemID = x.transaction.Chk_Items_Id
       })
         .Where(x => x.TransactionsId == transaction_id && x.MasterId == master_id)
-      .GroupBy(g => new { g.MasterId, g.MasterItem, g.TransactionsId, g.Title, g.CheckItem, g.CheckItemID })
+      .GroupBy(g => new { g.MasterId, g.MasterItem, g.TransactionsId, g.TruckId, g.CheckItem, g.CheckItemID })
       .OrderBy(g => g.Key.CheckItemID)
       .Select(g => new
       {
           master_id = g.Key.MasterId,
           masteritem = g.Key.MasterItem,
           checkitem = g.Key.CheckItem,
-          checkitemiid= g.Key.CheckItemID,
+          checkitemid= g.Key.CheckItemID,
           items = g.Select(x => new // Nested items
           {
               Check_Item = x.CheckItem,
@@ -130,7 +128,7 @@ namespace BusinessRepository.Services.Checklist
               isChecked = x.IsChecked
           }).ToList(),
           transactionsid= g.Key.TransactionsId,
-          title = g.Key.Title,
+          truckid = g.Key.TruckId,
       })
       .ToListAsync();
             List<object> response = new List<object>();
