@@ -34,21 +34,21 @@ namespace BusinessRepository.Services.Truck_Detail
         //Trucks- Admin
         public async Task<Truck_Update_Request> GetTruckDetailId(int TruckId)
         {
-            var truck = await _truckContext.Truck_Details.ToListAsync();
-            if (truck != null)
+            var trucks = await _truckContext.Truck_Details.ToListAsync();
+            if (trucks != null)
             {
-                var By_Id = truck.FirstOrDefault(t => t.Truck_Id == TruckId);
-                if (By_Id != null)
+                var truck = trucks.FirstOrDefault(t => t.Truck_Id == TruckId);
+                if (truck != null)
                 {
                     return new Truck_Update_Request
                     {
-                        License_Plate = By_Id.License_Plate ?? "",
-                        OdoMeter = By_Id.OdoMeter,
-                        Model = By_Id.Model ?? "",
-                        Year = By_Id.Year ?? "",
-                        Vin_Number = By_Id.Vin_Number ?? "",
-                        Truck_Id = By_Id.Truck_Id,
-                        Truck_Image_Path = By_Id.Truck_Image_Path,
+                        License_Plate = truck.License_Plate ?? "",
+                        OdoMeter = truck.OdoMeter,
+                        Model = truck.Model ?? "",
+                        Year = truck.Year ?? "",
+                        Vin_Number = truck.Vin_Number ?? "",
+                        Truck_Id = truck.Truck_Id,
+                        Truck_Image_Path = truck.Truck_Image_Path,
 
                     };
                 }
